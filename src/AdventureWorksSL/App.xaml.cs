@@ -16,6 +16,7 @@ namespace AdventureWorksSL
             this.Startup += this.Application_Startup;
             this.Exit += this.Application_Exit;
             this.UnhandledException += this.Application_UnhandledException;
+            this.ApplicationLifetimeObjects.Add(new WebContext());
 
             InitializeComponent();
 
