@@ -18,11 +18,7 @@ namespace System.ServiceModel.DomainServices.Client
     [Flags]
     public enum EntitySetOperations
     {
-        None = 0,
-        Add = 1,
-        Edit = 2,
-        Remove = 4,
-        All = 7
+        Edit = 2
     }
 
     [DataContract]
@@ -144,7 +140,6 @@ namespace System.ServiceModel.DomainServices.Client
     {
     }
 
-    [AttributeUsage(AttributeTargets.Property)]
     public sealed class RoundtripOriginalAttribute : Attribute
     {
     }
