@@ -36,10 +36,11 @@ domainService.MapPost("/SubmitChanges", async (HttpRequest request) =>
         foreach (XElement entry in changeSet.Elements())
         {
             XElement original = entry.Element(service + "OriginalEntity");
+            XElement entity = entry.Element(service + "Entity");
             string[] row = rows.First(r => new[] { "CustomerID", "AddressID" }.All(key => r[Array.IndexOf(members, key)] == (string)original.Element(web + key)));
             for (int i = 0; i < members.Length; i++)
             {
-                row[i] = (string)entry.Element(service + "Entity").Element(web + members[i]);
+                row[i] = (string)entity.Element(web + members[i]);
             }
         }
     }

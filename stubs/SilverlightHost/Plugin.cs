@@ -52,7 +52,6 @@ namespace SilverlightHost
         public void Command(string line)
         {
             string[] words = line.Split(' ', 4);
-            DataGrid grid = this.Find<DataGrid>();
             if (words[0] == "page")
             {
                 this.Find<DataPager>().PageIndex = int.Parse(words[1]) - 1;
@@ -63,6 +62,7 @@ namespace SilverlightHost
             }
             else if (words[0] == "edit")
             {
+                DataGrid grid = this.Find<DataGrid>();
                 object row = grid.ItemsSource.Cast<object>().ElementAt(int.Parse(words[1]) - 1);
                 PropertyInfo property = row.GetType().GetProperty(grid.Columns.Single(c => c.Binding.Path == words[2]).Binding.Path);
                 property.SetValue(row, Convert.ChangeType(words[3], property.PropertyType));
