@@ -97,10 +97,13 @@ namespace System.Windows
                 }
                 else if (names.Length == 2)
                 {
-                    IList list = target.GetType().GetProperty(names[1])?.GetValue(target) as IList;
-                    foreach (XElement item in list == null ? Enumerable.Empty<XElement>() : child.Elements())
+                    // A property element of a property that the stand-in lacks, such as Grid.RowDefinitions, is layout.
+                    if (target.GetType().GetProperty(names[1])?.GetValue(target) is IList list)
                     {
-                        list.Add(Create(item, root));
+                        foreach (XElement item in child.Elements())
+                        {
+                            list.Add(Create(item, root));
+                        }
                     }
                 }
                 else if (target.GetType().GetProperty("Children")?.GetValue(target) is IList children)
