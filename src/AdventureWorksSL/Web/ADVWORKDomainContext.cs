@@ -75,7 +75,7 @@ namespace AdventureWorksSL.Web
             this.ValidateMethod("GetCustomersWithAddressQuery", null);
             // The arguments are: no parameters, not a side-effecting call (sent as a GET, matching
             // WebGet on the contract), and composable, so paging or sorting can be appended.
-            return base.CreateQuery<CustomerPresentationModel>("GetCustomersWithAddress", ((IDictionary<string, object>)(null)), false, true);
+            return base.CreateQuery<CustomerPresentationModel>("GetCustomersWithAddress", null, false, true);
         }
         #endregion
         
