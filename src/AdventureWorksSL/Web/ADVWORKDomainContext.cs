@@ -13,11 +13,6 @@ using System.Windows.Media.Animation;
 
 namespace AdventureWorksSL.Web
 {
-    using System.ServiceModel;
-    using System.ServiceModel.DomainServices.Client;
-    using System.ServiceModel.Web;
-    
-    
     /// <summary>
     /// The 'ADVWORKDomainContext' DomainContext.
     /// </summary>
