@@ -109,8 +109,7 @@ namespace AdventureWorksSL.Web
             /// Contract for the asynchronous invocation of the 'GetCustomersWithAddress' query.
             /// </summary>
             [OperationContract(AsyncPattern=true, Action="http://tempuri.org/ADVWORKDomainService/GetCustomersWithAddress", ReplyAction="http://tempuri.org/ADVWORKDomainService/GetCustomersWithAddressResponse")]
-            [FaultContractAttribute(typeof(DomainServiceFault), Action="http://tempuri.org/ADVWORKDomainService/GetCustomersWithAddressDomainServiceFault" +
-                "", Name="DomainServiceFault", Namespace="DomainServices")]
+            [FaultContractAttribute(typeof(DomainServiceFault), Action="http://tempuri.org/ADVWORKDomainService/GetCustomersWithAddressDomainServiceFault", Name="DomainServiceFault", Namespace="DomainServices")]
             [WebGet()]
             System.IAsyncResult BeginGetCustomersWithAddress(System.AsyncCallback callback, object asyncState);
             
